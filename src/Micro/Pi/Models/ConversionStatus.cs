@@ -1,0 +1,8 @@
+namespace Micro.Pi.Models
+{
+    public enum ConversionStatus
+    {
+        Locked,
+        Unlocked
+    }
+}

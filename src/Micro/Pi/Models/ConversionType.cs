@@ -1,0 +1,8 @@
+namespace Micro.Pi.Models
+{
+    public enum ConversionType
+    {
+        Unlimited,
+        RemoveAds
+    }
+}

@@ -76,7 +76,7 @@ namespace Micro.Pi.Tests
             ((IMenuItemController)page.ToolbarItems.Single(p => p.Text == toolbarItem)).Activate();
         }
 
-        protected static void Click(Element root, string button)
+        protected static void ClickButton(Element root, string button)
         {
             ((IButtonController)Descendants(root).OfType<Button>().Single(p => p.Text == button)).SendClicked();
         }

@@ -23,7 +23,7 @@ namespace Plugin.Settings
         {
             lock (_lock)
             {
-                return Load().TryGetValue(key, out var value) ? value : defaultValue;
+                return Load(SettingsPath).TryGetValue(key, out var value) ? value : defaultValue;
             }
         }
 
@@ -41,9 +41,10 @@ namespace Plugin.Settings
         {
             lock (_lock)
             {
-                var values = Load();
+                var path = SettingsPath;
+                var values = Load(path);
                 values[key] = value;
-                File.WriteAllText(SettingsPath, JsonConvert.SerializeObject(values));
+                File.WriteAllText(path, JsonConvert.SerializeObject(values));
                 return true;
             }
         }
@@ -58,10 +59,10 @@ namespace Plugin.Settings
             return AddOrUpdateValue(key, value.ToString());
         }
 
-        Dictionary<string, string> Load()
+        static Dictionary<string, string> Load(string path)
         {
-            return File.Exists(SettingsPath)
-                ? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(SettingsPath))
+            return File.Exists(path)
+                ? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(path))
                 : new Dictionary<string, string>();
         }
     }

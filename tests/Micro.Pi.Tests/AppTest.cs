@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -69,6 +70,37 @@ namespace Micro.Pi.Tests
                 Assert.True(DateTime.UtcNow < deadline, "timed out");
                 Thread.Sleep(20);
             }
+        }
+
+        /// <summary>
+        /// Runs the action as a UI thread does: what it posts back to its context runs on this thread.
+        /// </summary>
+        protected static void RunOnUiThread(Func<Task> action)
+        {
+            var context = new QueueContext();
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(context);
+            try
+            {
+                var task = action();
+                task.ContinueWith(_ => context.Queue.CompleteAdding(), TaskScheduler.Default);
+                foreach (var (callback, state) in context.Queue.GetConsumingEnumerable())
+                {
+                    callback(state);
+                }
+                task.GetAwaiter().GetResult();
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
+
+        class QueueContext : SynchronizationContext
+        {
+            public readonly BlockingCollection<(SendOrPostCallback, object)> Queue = new BlockingCollection<(SendOrPostCallback, object)>();
+
+            public override void Post(SendOrPostCallback d, object state) => Queue.Add((d, state));
         }
 
         protected static void Click(Page page, string toolbarItem)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Micro.Pi.Models;
@@ -39,6 +40,7 @@ namespace Micro.Pi.Tests
             Assert.Equal("File not found", ((Label)Descendants(Rows(listView)[0]).OfType<Label>().Last()).Text);
 
             File.WriteAllText(scan.OutputFilePath, "png");
+            WaitFor(() => ((IListViewController)listView).RefreshAllowed);
             ((IListViewController)listView).SendRefreshing();
             WaitFor(() => !ViewModel.IsBusy);
 
@@ -52,6 +54,12 @@ namespace Micro.Pi.Tests
             Assert.Equal(new[] { ColorEx.Primary, ColorEx.Primary, Color.Red }, rows.Select(row => row.OfType<Image>().Last().BackgroundColor));
             Assert.Equal(new[] { false, false, true }, rows.Select(row => row.OfType<Button>().Single().IsVisible));
             Assert.Equal("png", ((FileImageSource)rows[0].OfType<Image>().First().Source).File);
+
+            // The bound rows change on the thread that runs the load, as the list view needs.
+            var threads = new List<int>();
+            ViewModel.Items.CollectionChanged += (sender, e) => threads.Add(Environment.CurrentManagedThreadId);
+            RunOnUiThread(ViewModel.ExecuteLoadFileItemCommand);
+            Assert.Equal(new[] { Environment.CurrentManagedThreadId }, threads.Distinct());
         }
 
         [Theory]

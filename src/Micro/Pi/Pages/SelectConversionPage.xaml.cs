@@ -49,7 +49,7 @@ namespace Micro.Pi.Pages
 
                 // Subscribers receive the same FileItem instance, carrying the extension chosen
                 // above.
-                MessagingService.Current.SendMessage<FileItem>("ConversionSelected", SelectedFileItem);
+                MessagingService.Current.SendMessage<FileItem>(Constants.MessageKeys.ConversionSelected, SelectedFileItem);
                 await PopupNavigation.PopAsync();
             };
 
